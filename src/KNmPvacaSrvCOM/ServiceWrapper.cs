@@ -1,0 +1,26 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        private T channel;
+
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1));
+            ChannelFactory<T> fabrica = new ChannelFactory<T>(binding, direccion);
+            channel = fabrica.CreateChannel();
+        }
+
+        public T Channel
+        {
+            get
+            {
+                return channel;
+            }
+        }
+    }
+}
