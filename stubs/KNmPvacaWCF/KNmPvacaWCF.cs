@@ -57,7 +57,7 @@ namespace KNmPvacaWCF
         {
             pDataOUT = null;
             pStError = "";
-            if (pDataIN == null || pDataIN.Length < 2 || Vacio(pDataIN) || string.IsNullOrEmpty(Convert.ToString(pDataIN[1])))
+            if (Vacio(pDataIN) || pDataIN.Length < 2 || string.IsNullOrEmpty(Convert.ToString(pDataIN[1])))
             {
                 usuario = null;
                 pStError = "Usuario o clave no validos";
