@@ -277,13 +277,13 @@ namespace KNmPvacaBD
             {
                 p_data_out = 0;
                 p_txtError = cex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -510,13 +510,13 @@ namespace KNmPvacaBD
             {
                 pDataOut = 0;
                 pStError = cex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tex)
             {
                 pDataOut = 0;
                 pStError = tex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -19,7 +19,7 @@ namespace KNmPvacaWCF
         public static ServiceHost Abrir(string puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KNmPvacaWCF));
-            host.AddServiceEndpoint(typeof(IKNmPvacaWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmPvacaWCF");
+            host.AddServiceEndpoint(typeof(IKNmPvacaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmPvacaWCF");
             host.Open();
             return host;
         }

@@ -57,6 +57,8 @@ namespace KNmPvacaBD.Tests
         {
             Assert.Equal(1, kactus.ProgramLogin(new object[] { "admin", "" }, out datos, out error));
             Assert.Equal("Usuario o clave no validos", error);
+            host.Abort();
+            Assert.Equal(1, kactus.ProgramLogin(new object[] { "admin", "secreto" }, out datos, out error));
         }
 
         [Fact]
@@ -146,6 +148,8 @@ namespace KNmPvacaBD.Tests
             kactus.Progreso(proceso, out datos, out error);
             Assert.Equal(0, kactus.Progreso(proceso, out datos, out error));
             Assert.Equal(new object[] { 50 }, (object[])datos);
+            host.Abort();
+            Assert.Equal(1, kactus.Procesar(new object[] { "LIQUIDACION" }, out datos, out error));
         }
 
         [Fact]
