@@ -7,7 +7,7 @@ namespace KNmPvacaBD
     [Guid("D8830C22-40F3-4416-B4C3-2878504A7A19")]
     public interface IKNmPvaca
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
