@@ -14,7 +14,7 @@ namespace KNmPvacaBD
     public class KNmPvaca : IKNmPvaca, IAppServer, IDisposable
     {
         private ServiceReference.IKNmPvacaWCF com;
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
@@ -150,7 +150,7 @@ namespace KNmPvacaBD
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -175,7 +175,7 @@ namespace KNmPvacaBD
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -200,7 +200,7 @@ namespace KNmPvacaBD
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -225,7 +225,7 @@ namespace KNmPvacaBD
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace KNmPvacaBD
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -313,11 +313,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -337,11 +337,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -362,11 +362,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -389,11 +389,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -416,11 +416,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -441,11 +441,11 @@ namespace KNmPvacaBD
             }
             catch (CommunicationException cex)
             {
-                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(cex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException tex)
             {
-                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(tex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
