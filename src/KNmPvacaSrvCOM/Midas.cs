@@ -5,7 +5,7 @@ namespace Midas
 {
     [ComVisible(true)]
     [Guid("550DDA85-0185-11D1-A4F7-00C04FB9C953")]
-    [ComImport(), TypeLibType(2)]
+    [ComImport(), TypeLibType(TypeLibTypeFlags.FCanCreate)]
     public interface IAppServer
     {
         object AS_ApplyUpdates([In, MarshalAs(UnmanagedType.BStr)] string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
