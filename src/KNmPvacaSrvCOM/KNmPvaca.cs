@@ -407,8 +407,7 @@ namespace KNmPvacaBD
             try
             {
                 object[] oDatoIN = (object[])pDataIN;
-                int iResultado = com.GenerarRMT(oDatoIN);
-                return iResultado;
+                return com.GenerarRMT(oDatoIN);
             }
             catch (FaultException fex)
             {
